@@ -280,8 +280,8 @@ namespace System.Expressions {
         /// </summary>
         public static NAryExpression Concat(params Expression[] expressions)
         {
-            // No checks are made here; a null array or null items are kept as given and printing
-            // such a node would fail.
+            // No checks are made here; a null array prints as Concat(), while null items are kept
+            // as given and printing such a node would fail.
             return new NAryExpression(ExpressionType.Concat, typeof(string), expressions);
         }
 
@@ -711,9 +711,10 @@ namespace System.Expressions {
                 ValidateNonNullArg(arg);
                 ValidateIntegerArg(arg.Type);
             }
-            // The rank equals the bound count, e.g. two bounds give int[,]; an empty bounds array
-            // reaches MakeArrayType with rank zero.
-            return new NewArrayExpression(ExpressionType.NewArrayBounds, type.MakeArrayType(bounds.Length), bounds);
+            // One bound gives a vector, e.g. int[]; more give the rank they count, e.g. two give
+            // int[,]; an empty bounds array reaches MakeArrayType with rank zero.
+            Type arrayType = bounds.Length == 1 ? type.MakeArrayType() : type.MakeArrayType(bounds.Length);
+            return new NewArrayExpression(ExpressionType.NewArrayBounds, arrayType, bounds);
         }
 
         /// <summary>

@@ -1,0 +1,46 @@
+namespace System.Expressions {
+    /// <summary>
+    /// The kinds of expression node; BuildString prints these names, e.g. Add(1, 2).
+    /// </summary>
+    public enum ExpressionType
+    {
+        Add,
+        And,
+        As,
+        BitwiseAnd,
+        BitwiseNot,
+        BitwiseOr,
+        BitwiseXor,
+        Cast,
+        Coalesce,
+        Concat,
+        Constant,
+        Divide,
+        EQ,
+        Funclet,
+        GE,
+        GT,
+        Index,
+        Invoke,
+        Is,
+        Lambda,
+        LE,
+        Len,
+        LShift,
+        LT,
+        MemberAccess,
+        MethodCall,
+        Modulo,
+        Multiply,
+        Negate,
+        NE,
+        New,
+        NewArrayBounds,
+        NewArrayInit,
+        Not,
+        Or,
+        Parameter,
+        RShift,
+        Subtract,
+    }
+}

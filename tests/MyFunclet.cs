@@ -1,0 +1,8 @@
+using System.Expressions;
+
+/// <summary>
+/// A caller's own Funclet subclass.
+/// </summary>
+public class MyFunclet : Funclet
+{
+}
