@@ -581,7 +581,7 @@ namespace System.Expressions {
             ValidateNonNullArg(right);
             ValidateNumericArg(left.Type);
             ValidateNumericArg(right.Type);
-            // Operand types are not required to match here; the result simply takes the left type.
+            ValidateSameArgTypes(left.Type, right.Type);
             return new BinaryExpression(ExpressionType.Modulo, left, right, left.Type);
         }
 
@@ -594,8 +594,7 @@ namespace System.Expressions {
             ValidateNonNullArg(right);
             ValidateNumericArg(left.Type);
             ValidateNumericArg(right.Type);
-            // No same-type check as in Add; the left type is used for the result whatever the
-            // right type is.
+            ValidateSameArgTypes(left.Type, right.Type);
             return new BinaryExpression(ExpressionType.Multiply, left, right, left.Type);
         }
 

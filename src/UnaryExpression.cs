@@ -27,9 +27,10 @@ namespace System.Expressions {
         public override void BuildString(System.Text.StringBuilder sb) {
             switch (this.NodeType) {
                 case ExpressionType.Cast:
-                    // A cast to a type the operand already converts to (a widening or up-cast) is
-                    // left implicit in the text; other casts are printed explicitly.
-                    if (this.Operand.Type.IsAssignableFrom(this.Type)) {
+                    // A cast to a type the operand already converts to (an up-cast, e.g. string to
+                    // object) is left implicit in the text; other casts, numeric ones included, are
+                    // printed explicitly.
+                    if (!this.Type.IsAssignableFrom(this.Operand.Type)) {
                         sb.Append(this.NodeType);
                         sb.Append("(");
                         sb.Append(this.Type);

@@ -20,13 +20,15 @@ public class JobTests
         Assert.Equal(typeof(int), Expression.Subtract(One, Two).Type);
         Assert.Equal(ExpressionType.Multiply, Expression.Multiply(One, Two).NodeType);
         Assert.Equal(ExpressionType.Divide, Expression.Divide(One, Two).NodeType);
-        Assert.Equal(typeof(long), Expression.Modulo(OneL, One).Type);
+        Assert.Equal(typeof(long), Expression.Modulo(OneL, OneL).Type);
         Assert.Equal(ExpressionType.Negate, Expression.Negate(One).NodeType);
         Assert.Throws<ArgumentException>(() => Expression.Add(Expression.Constant("a"), Expression.Constant("b")));
         Assert.Throws<ArgumentException>(() => Expression.Negate(True));
         Assert.Throws<ArgumentException>(() => Expression.Add(One, OneL));
         Assert.Throws<ArgumentException>(() => Expression.Subtract(One, OneL));
         Assert.Throws<ArgumentException>(() => Expression.Divide(One, OneL));
+        Assert.Throws<ArgumentException>(() => Expression.Multiply(One, OneL));
+        Assert.Throws<ArgumentException>(() => Expression.Modulo(OneL, One));
     }
 
     [Fact]
@@ -212,7 +214,8 @@ public class JobTests
         Assert.Equal("Add(1, Multiply(2, 1))", Expression.Add(One, Expression.Multiply(Two, One)).ToString());
         Assert.Equal("Not(EQ(1, null))", Expression.Not(Expression.EQ(One, Expression.Constant(null))).ToString());
         Assert.Equal("Cast(System.String,\"s\")", Expression.Cast(obj, typeof(string)).ToString());
-        Assert.Equal("1", Expression.Cast(One, typeof(long)).ToString());
+        Assert.Equal("Cast(System.Int32,1)", Expression.Cast(OneL, typeof(int)).ToString());
+        Assert.Equal("\"s\"", Expression.Cast(Expression.Constant("s"), typeof(object)).ToString());
         Assert.Equal("Is(\"s\", System.String)", Expression.Is(Expression.Constant("s"), typeof(string)).ToString());
         Assert.Equal("p.X", Expression.Field(p, typeof(Pt).GetField("X")).ToString());
         Assert.Equal("p.Sum(1, 2)", Expression.Call(typeof(Pt).GetMethod("Sum"), p, One, Two).ToString());
