@@ -515,7 +515,7 @@ namespace System.Expressions {
                 }
             } else {
                 if (ps != null && ps.Length > 0) {
-                    throw new ArgumentException(String.Format("Incorrect number of parameters supplied for lambda declaration"));
+                    throw new ArgumentException("Incorrect number of parameters supplied for lambda declaration");
                 }
             }
         }
